@@ -76,10 +76,11 @@ namespace Tests
                 logger.Error(new InvalidOperationException("Broken."), "With exception");
                 logger.Error("Without exception");
                 logger.Information("Amount {Amount}", 1.5);
-                logger.Fatal("Fatal");
+                logger.Fatal(new InvalidOperationException("Crashed."), "Fatal");
+                logger.Warning("Warning");
             }
             Assert.Equal(
-                new[] { "ERROR With exception", "System.InvalidOperationException: Broken.", "ERROR Without exception", "INFO Amount 1,5", "WARN Fatal" },
+                new[] { "ERROR With exception", "System.InvalidOperationException: Broken.", "ERROR Without exception", "INFO Amount 1,5", "ERROR Fatal", "System.InvalidOperationException: Crashed.", "WARN Warning" },
                 LogLines());
         }
 
